@@ -1,5 +1,5 @@
 using UnityEngine;
-using CyviRa.Settings;
+using DaBois.Settings;
 
 /// <summary>
 /// Colors a character from the MainSettings palette and may show one random hat in the same color.

@@ -137,7 +137,7 @@ public class EndGame : MonoBehaviour
         {
             // The reward label and the level label both use CurrentLevel + 1, so they describe the
             // same level.
-            _rewardText.text = "+ " + CyviRa.Settings.EasySettingsProvider<LevelsSettings>.Instance.GetLevelReward(LevelManager.Instance.CurrentLevel + 1);
+            _rewardText.text = "+ " + DaBois.Settings.EasySettingsProvider<LevelsSettings>.Instance.GetLevelReward(LevelManager.Instance.CurrentLevel + 1);
         }
 
         if (_nextLevelText)

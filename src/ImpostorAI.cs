@@ -2,9 +2,8 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.AI;
 using UnityEngine.Events;
-using CyviRa.Utilities;
+using DaBois.Utilities;
 using Opsive.UltimateCharacterController.Character;
-using Opsive.UltimateCharacterController.StateSystem;
 using Opsive.UltimateCharacterController.Game;
 
 
@@ -171,7 +170,7 @@ public class ImpostorAI : MonoBehaviour
     /// </summary>
     private void GenerateStats()
     {
-        LevelData level = LevelManager.Instance.LevelData;
+        LevelsSettings.LevelData level = LevelManager.Instance.LevelData;
         _patrolSpeed += level.speed;
         _pursueSpeed += level.speed;
 

@@ -1,4 +1,3 @@
-using DaBois.Core;
 using DaBois.Saving;
 using DaBois.Settings;
 using System;

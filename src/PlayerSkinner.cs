@@ -1,7 +1,7 @@
 using Opsive.UltimateCharacterController.Camera;
 using Opsive.UltimateCharacterController.Camera.ViewTypes;
 using UnityEngine;
-using CyviRa.Settings;
+using DaBois.Settings;
 
 /// <summary>
 /// The player's colors and hat come from saved shop choices; hat 0 means none and hat n shows

@@ -62,8 +62,8 @@ public class SimonSaysTask : BaseTask
 
     public void SendInput(int id)
     {
-        // Presses are ignored while the sequence plays and once the task is no longer NotComplete.
-        if (_showingOrder || _completionStatus != completionStatus.NotComplete)
+        // Presses are ignored while the sequence plays and once the task is no longer Idle.
+        if (_showingOrder || _completionStatus != completionStatus.Idle)
             return;
 
         if (id == _order[_currentIndex])
