@@ -122,11 +122,21 @@ namespace UnityEngine
             return this.tag == tag;
         }
 
+        public static GameObject Find(string name)
+        {
+            return Find(gameObject => gameObject.name == name);
+        }
+
         public static GameObject FindGameObjectWithTag(string tag)
+        {
+            return Find(gameObject => gameObject.CompareTag(tag));
+        }
+
+        private static GameObject Find(Func<GameObject, bool> match)
         {
             foreach (Transform transform in Host.Find<Transform>(false))
             {
-                if (transform.gameObject.CompareTag(tag))
+                if (match(transform.gameObject))
                 {
                     return transform.gameObject;
                 }
