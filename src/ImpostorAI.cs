@@ -194,7 +194,7 @@ public class ImpostorAI : MonoBehaviour
 
     void SetAISpeed()
     {
-
+        navMeshAgent.speed = _chasingTarget ? _pursueSpeed : _patrolSpeed;
     }
 
     void NoisesRoutine()
