@@ -263,6 +263,8 @@ public class TasksManager : MonoBehaviour
             // again.
             if (_currentTask.CompletionStatus != BaseTask.completionStatus.Complete)
                 _currentTask.Outline(true);
+
+            _currentTask = null;
         }
 
         _taskCamera.gameObject.SetActive(false);
