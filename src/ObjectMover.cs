@@ -27,7 +27,7 @@ public class ObjectMover : MonoBehaviour {
     public void MoveToEnd(bool reset) {
         if (reset) {
             Stop();
-            MoveToStart();
+            ResetToStart();
         }
         // A move already in progress wins; a second request is ignored, not queued.
         if (_running) {
@@ -40,7 +40,7 @@ public class ObjectMover : MonoBehaviour {
     public void MoveToStart(bool reset) {
         if (reset) {
             Stop();
-            MoveToStart();
+            ResetToEnd();
         }
         if (_running) {
             return;
