@@ -30,8 +30,8 @@ public class PlayerSkinner : CharacterSkinner
 	{
         for (int i = 0; i < _thirdPersonOnly.Length; i++)
         {
-            // Third-person-only renderers are turned on when the view is first person.
-            _thirdPersonOnly[i].enabled = view.FirstPersonPerspective;
+            // Third-person-only renderers are hidden in first person.
+            _thirdPersonOnly[i].enabled = !view.FirstPersonPerspective;
         }
 
         if (_selectedHat < 0)
@@ -41,8 +41,9 @@ public class PlayerSkinner : CharacterSkinner
 
         for (int i = 0; i < _hats.Length; i++)
         {
-            // Only the selected hat is set, once on each pass; it is shown in first person.
-            _hats[_selectedHat].enabled = view.FirstPersonPerspective;
+            // Only the selected hat is set, once on each pass; it is hidden in first person, as in
+            // Customize.
+            _hats[_selectedHat].enabled = !view.FirstPersonPerspective;
         }
     }
 
