@@ -95,13 +95,13 @@ public class EndGame : MonoBehaviour
 	    if (state == AdsManager.state.Success && reward == AdsManager.reward.DoubleReward)
 	    {
 		    Debug.Log("Double rewarding");
+            _onDoubleReward.Invoke();
 		    if (_rewardText)
 		    {
-                // Shows the reward from LevelManager again; the doubled value itself comes from
-                // listeners of _onDoubleReward, not from this line.
+                // Written after the listeners of _onDoubleReward have doubled LevelManager's
+                // reward, so the label shows the doubled amount.
                 _rewardText.text = "+ " + LevelManager.Instance.CurrentReward;
             }
-            _onDoubleReward.Invoke();
         }
     }
 
