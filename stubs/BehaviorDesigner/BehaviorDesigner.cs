@@ -13,7 +13,6 @@ namespace BehaviorDesigner.Runtime.Tasks
 {
     public enum TaskStatus
     {
-        Inactive,
         Failure,
         Success,
         Running

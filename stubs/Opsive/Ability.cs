@@ -12,7 +12,7 @@ namespace Opsive.UltimateCharacterController.Character.Abilities
     {
         protected UltimateCharacterLocomotion m_CharacterLocomotion;
 
-        public bool IsActive { get; private set; }
+        internal bool IsActive { get; private set; }
 
         internal void Initialize(UltimateCharacterLocomotion characterLocomotion)
         {

@@ -21,7 +21,6 @@ namespace UnityEngine
         public string tag
         {
             get { return _gameObject.tag; }
-            set { _gameObject.tag = value; }
         }
 
         public override string name
@@ -87,11 +86,7 @@ namespace UnityEngine
         }
     }
 
-    public class YieldInstruction
-    {
-    }
-
-    public sealed class Coroutine : YieldInstruction
+    public sealed class Coroutine
     {
         internal MonoBehaviour _owner;
         internal IEnumerator _routine;
@@ -100,7 +95,7 @@ namespace UnityEngine
         internal bool _done;
     }
 
-    public sealed class WaitForSeconds : YieldInstruction
+    public sealed class WaitForSeconds
     {
         internal readonly float _seconds;
 

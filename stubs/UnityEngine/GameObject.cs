@@ -15,10 +15,6 @@ namespace UnityEngine
         public string tag { get; set; } = "Untagged";
         public int layer { get; set; }
 
-        public GameObject() : this("New Game Object")
-        {
-        }
-
         /// <summary>
         /// As in Unity, a RectTransform among the component types takes the place of the Transform.
         /// </summary>

@@ -17,7 +17,6 @@ namespace UnityEngine
         public Transform parent
         {
             get { return _parent; }
-            set { SetParent(value); }
         }
 
         public Transform root
