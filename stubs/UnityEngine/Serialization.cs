@@ -1,7 +1,6 @@
 // Stand-in for the engine's serializer: which fields it keeps, the values it gives a new
 // component's fields, the copies Instantiate makes, and assets read from JSON.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
 using System.Runtime.CompilerServices;
@@ -45,10 +44,6 @@ namespace UnityEngine
             {
                 return type.GetArrayRank() == 1 && !type.GetElementType().IsArray && IsSerializable(type.GetElementType());
             }
-            if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
-            {
-                return IsSerializable(type.GetGenericArguments()[0]);
-            }
             if (type.IsPrimitive || type.IsEnum || type == typeof(string) || typeof(Object).IsAssignableFrom(type))
             {
                 return true;
@@ -63,8 +58,8 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// As the engine does, fields it saves are never left null: strings are empty, arrays and
-        /// lists empty, serializable classes new. Object references stay null.
+        /// As the engine does, fields it saves are never left null: strings and arrays are empty,
+        /// serializable classes new. Object references stay null.
         /// </summary>
         internal static void InitDefaults(object target, int depth = 0)
         {
@@ -78,7 +73,7 @@ namespace UnityEngine
                 object value = field.GetValue(target);
                 if (value != null || typeof(Object).IsAssignableFrom(type))
                 {
-                    if (value != null && !(value is Object) && !type.IsValueType && !type.IsArray && !(value is string) && !(value is IList))
+                    if (value != null && !(value is Object) && !type.IsValueType && !type.IsArray && !(value is string))
                     {
                         InitDefaults(value, depth + 1);
                     }
@@ -132,13 +127,6 @@ namespace UnityEngine
                         arrayCopy.SetValue(Copy(array.GetValue(i), map), i);
                     }
                     return arrayCopy;
-                case IList list:
-                    IList listCopy = (IList)Activator.CreateInstance(list.GetType());
-                    foreach (object item in list)
-                    {
-                        listCopy.Add(Copy(item, map));
-                    }
-                    return listCopy;
             }
             Type type = value.GetType();
             if (type.IsPrimitive || type.IsEnum)
@@ -172,10 +160,6 @@ namespace UnityEngine
             {
                 return json.GetBoolean();
             }
-            if (type.IsEnum)
-            {
-                return json.ValueKind == JsonValueKind.String ? Enum.Parse(type, json.GetString()) : Enum.ToObject(type, json.GetInt64());
-            }
             if (type.IsPrimitive)
             {
                 return Convert.ChangeType(json.GetDouble(), type);
@@ -189,15 +173,6 @@ namespace UnityEngine
                     array.SetValue(Read(type.GetElementType(), item), i++);
                 }
                 return array;
-            }
-            if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
-            {
-                IList list = (IList)Activator.CreateInstance(type);
-                foreach (JsonElement item in json.EnumerateArray())
-                {
-                    list.Add(Read(type.GetGenericArguments()[0], item));
-                }
-                return list;
             }
             object target = New(type);
             InitDefaults(target);
