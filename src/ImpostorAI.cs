@@ -316,14 +316,15 @@ public class ImpostorAI : MonoBehaviour
 
         //Attacth target to enemy
         _currentVictim = target.GetComponent<UltimateCharacterLocomotion>();
+        //close current task first: closing it clears "DeathStart"
+        TasksManager.Instance.CloseTask(false);
         // The victim is put into the "DeathStart" state from the state system.
         _currentVictim.SetState("DeathStart");
 
         _audio.clip = _killNoise;
         _audio.PlayDelayed(_killNoiseDelay);
 
-        //close current task and open gameover screen
-        TasksManager.Instance.CloseTask(false);
+        //open gameover screen
         LevelManager.Instance.Dying();
     }
 

@@ -30,14 +30,14 @@ public class CharacterTests
 
         BaseTask task = Object.FindObjectsOfType<BaseTask>().First(t => t.name == "WiringTask");
         ((IInteractableTarget)task).Interact(player);
-        Host.PressKey(KeyCode.Escape);
-        Host.Step();
+        Host.Run(0.6f);
         impostor.transform.position = player.transform.position + new Vector3(0, 0, -1.5f);
         impostor.FreezeTarget(player);
         Host.Step();
         Host.Step();
 
         Assert.Equal("Kill", audio.clip.name);
+        Assert.False(TasksManager.Instance.TaskCamera.gameObject.activeSelf);
         Assert.True(player.GetComponent<UltimateCharacterLocomotion>().IsStateActive("DeathStart"));
         Assert.Equal(impostor.transform.position + Vector3.forward, player.transform.position);
         Assert.Equal(1, Time.timeScale);
