@@ -139,7 +139,7 @@ public static class Scenes
         player.tag = "Player";
         player.layer = PlayerLayer;
         player.AddComponent<Collider>().size = new Vector3(1, 2, 1);
-        player.AddComponent<UltimateCharacterLocomotion>().Set("m_Abilities", new Ability[] { new Teleport() });
+        player.AddComponent<UltimateCharacterLocomotion>().Set("m_Abilities", new Ability[] { new Teleport(), new Interact() });
         player.AddComponent<UltimateCharacterLocomotionHandler>();
         player.AddComponent<UnityInput>();
         Skinner(player, true);

@@ -58,13 +58,12 @@ public class TaskTests
         int closes = 0;
         tasks.OnTaskClose += () => closes++;
 
-        Assert.True(task.CanInteract(Game.Player));
+        Game.Player.transform.position = task.transform.position;
         Host.Step();
         Assert.Equal("Press F to open", Game.Text("Prompt"));
-        Host.Step();
-        Assert.Null(GameObject.Find("Prompt"));
 
-        ((IInteractableTarget)task).Interact(Game.Player);
+        Host.PressKey(KeyCode.F);
+        Host.Step();
         Assert.Equal("OpenTask", Game.Find<AudioSource>("TasksManager").clip.name);
         Assert.True(Game.Player.GetComponent<UltimateCharacterLocomotion>().IsStateActive("DeathStart"));
         Assert.True(Cursor.visible);
@@ -87,6 +86,10 @@ public class TaskTests
         Host.PressKey(KeyCode.Escape);
         Host.Step();
         Assert.Equal(1, closes);
+
+        Game.Player.transform.position = Vector3.zero;
+        Host.Step();
+        Assert.Null(GameObject.Find("Prompt"));
     }
 
     [Fact]

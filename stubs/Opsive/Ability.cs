@@ -1,8 +1,9 @@
 // Stand-in for the Opsive Ultimate Character Controller's abilities: an ability runs on its
 // character while active; a detect-object ability starts on an object whose trigger the character
-// is in.
+// is in; the Interact ability interacts with such an object's IInteractableTarget.
 using System;
 using Opsive.UltimateCharacterController.Character;
+using Opsive.UltimateCharacterController.Traits;
 using UnityEngine;
 
 namespace Opsive.UltimateCharacterController.Character.Abilities
@@ -25,14 +26,19 @@ namespace Opsive.UltimateCharacterController.Character.Abilities
         {
             if (IsActive)
             {
-                IsActive = false;
-                AbilityStopped(false);
+                StopAbility();
             }
             else if (CanStart)
             {
                 IsActive = true;
                 AbilityStarted();
             }
+        }
+
+        protected void StopAbility()
+        {
+            IsActive = false;
+            AbilityStopped(false);
         }
 
         protected virtual void AbilityStarted()
@@ -58,29 +64,50 @@ namespace Opsive.UltimateCharacterController.Character.Abilities
     [Serializable]
     public abstract class DetectObjectAbilityBase : Ability
     {
-        private GameObject _detectedObject;
+        protected GameObject m_DetectedObject;
 
-        internal override bool CanStart => _detectedObject != null;
+        internal override bool CanStart => m_DetectedObject != null;
 
         internal void Detect(GameObject obj)
         {
             if (!IsActive && ValidateObject(obj, null))
             {
-                _detectedObject = obj;
+                m_DetectedObject = obj;
             }
         }
 
         internal void Lose(GameObject obj)
         {
-            if (!IsActive && _detectedObject == obj)
+            if (!IsActive && m_DetectedObject == obj)
             {
-                _detectedObject = null;
+                m_DetectedObject = null;
             }
         }
 
         protected virtual bool ValidateObject(GameObject obj, RaycastHit? raycastHit)
         {
             return obj != null;
+        }
+    }
+
+    /// <summary>
+    /// Interacts with the detected object's IInteractableTarget: it can start only while the
+    /// target's CanInteract is true, and it stops as soon as it has interacted.
+    /// </summary>
+    [Serializable]
+    public class Interact : DetectObjectAbilityBase
+    {
+        internal override bool CanStart => base.CanStart && m_DetectedObject.GetComponent<IInteractableTarget>().CanInteract(m_CharacterLocomotion.gameObject);
+
+        protected override bool ValidateObject(GameObject obj, RaycastHit? raycastHit)
+        {
+            return base.ValidateObject(obj, raycastHit) && obj.GetComponent<IInteractableTarget>() != null;
+        }
+
+        protected override void AbilityStarted()
+        {
+            m_DetectedObject.GetComponent<IInteractableTarget>().Interact(m_CharacterLocomotion.gameObject);
+            StopAbility();
         }
     }
 }

@@ -42,6 +42,11 @@ namespace Opsive.UltimateCharacterController.Character
                 {
                     ability.Update();
                 }
+                else
+                {
+                    // Asked each frame, as the character checks which abilities could start.
+                    _ = ability.CanStart;
+                }
             }
         }
 
