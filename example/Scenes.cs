@@ -82,7 +82,8 @@ public static class Scenes
         Add<ColorsShop>("ColorsShop", store.transform).Set("_itemTemplate", colorItem).Set("_preview", preview);
 
         HatShopItem hatItem = ShopItem<HatShopItem>("HatItem", Make("Hats", store.transform).transform);
-        hatItem.Set("_lockedIndicator", Make("Lock", hatItem.transform)).Set("_priceText", Add<TextMeshProUGUI>("Price", hatItem.transform));
+        GameObject hatLock = Make("Lock", hatItem.transform);
+        hatItem.Set("_lockedIndicator", hatLock).Set("_priceText", Add<TextMeshProUGUI>("Price", hatLock.transform));
         GameObject notEnoughMoney = Make("NotEnoughMoney", store.transform, false);
         Add<HatsShop>("HatsShop", store.transform)
             .Set("_itemTemplate", hatItem)
@@ -104,13 +105,16 @@ public static class Scenes
     }
 
     /// <summary>
-    /// A shop item template: its toggle's change calls the item's Select.
+    /// A shop item template: its toggle joins the items' toggle group, and its change calls the
+    /// item's Select.
     /// </summary>
     static T ShopItem<T>(string name, Transform root) where T : ShopItem
     {
         GameObject template = Make(name, root);
         T item = template.AddComponent<T>().Set("_icon", Add<Image>("Icon", template.transform));
-        template.AddComponent<Toggle>().onValueChanged.AddListener(item.Select);
+        Toggle toggle = template.AddComponent<Toggle>();
+        toggle.group = root.gameObject.AddComponent<ToggleGroup>();
+        toggle.onValueChanged.AddListener(item.Select);
         return item;
     }
 

@@ -14,12 +14,13 @@ public class MenuTests
 
     static bool On(ShopItem item) => item.GetComponent<Toggle>().isOn;
 
+    static int[] OnItems(ShopItem[] items) => Enumerable.Range(0, items.Length).Where(i => On(items[i])).ToArray();
+
     /// <summary>
-    /// Turns the item's toggle on, from off: the shop's items have no toggle group.
+    /// Turns the item's toggle on, as a click does; a click on a toggle already on does nothing.
     /// </summary>
     static void Choose(ShopItem item)
     {
-        item.GetComponent<Toggle>().isOn = false;
         item.GetComponent<Toggle>().isOn = true;
     }
 
@@ -79,11 +80,15 @@ public class MenuTests
         Store(color: 2);
         ColorShopItem[] items = Object.FindObjectsOfType<ColorShopItem>();
         Assert.Equal(Game.Main.PlayerColors, items.Select(i => i.GetComponentInChildren<Image>().color));
-        Assert.Equal(new[] { 2 }, Enumerable.Range(0, items.Length).Where(i => On(items[i])));
+        Assert.Equal(new[] { 2 }, OnItems(items));
         Assert.Equal(Game.Main.PlayerColors[2], Preview.material.GetColor("_NewColor"));
 
         Choose(items[4]);
+        Choose(items[1]);
+        Assert.Equal(new[] { 1 }, OnItems(items));
+        Choose(items[4]);
 
+        Assert.Equal(new[] { 4 }, OnItems(items));
         Assert.Equal(4, Game.Shop.LoadPlayerColor());
         Assert.Equal(Game.Main.PlayerColors[4], Preview.material.GetColor("_NewColor"));
     }
@@ -94,7 +99,7 @@ public class MenuTests
         Store(money: 150);
         HatShopItem[] items = Object.FindObjectsOfType<HatShopItem>();
         Assert.Equal(new[] { false, true, true, true }, items.Select(i => Child(i, "Lock").activeSelf));
-        Assert.Equal(new[] { "100", "250", "500" }, items.Skip(1).Select(i => Child(i, "Price").GetComponent<TMP_Text>().text));
+        Assert.Equal(new[] { "100", "250", "500" }, items.Skip(1).Select(i => i.GetComponentInChildren<TMP_Text>().text));
 
         Choose(items[2]);
         Assert.True(Active("PurchaseButton"));
@@ -112,6 +117,8 @@ public class MenuTests
         Assert.Equal(1, Game.Shop.LoadPlayerHat());
         Assert.Equal(1, HatWorn);
         Assert.False(Child(items[1], "Lock").activeSelf || Active("PurchaseButton"));
+        Assert.False(items[1].GetComponentInChildren<TMP_Text>(true).gameObject.activeInHierarchy);
+        Assert.Equal(new[] { 1 }, OnItems(items));
         Assert.Contains("Analytics: Purchase Hat {Purchased Hat: Cap}", Game.Log);
     }
 
@@ -120,7 +127,8 @@ public class MenuTests
     {
         Store(money: 100);
         HatShopItem[] items = Object.FindObjectsOfType<HatShopItem>();
-        HatsShop.Instance.Purchase(0);
+        Choose(items[1]);
+        HatsShop.Instance.PurchaseSelected();
         Assert.Equal(0, Game.Shop.LoadPlayerMoney());
 
         Choose(items[0]);

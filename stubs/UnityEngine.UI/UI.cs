@@ -1,5 +1,5 @@
-// Stand-in for UnityEngine.UI: text, image and toggle components that hold what they show. Nothing
-// is drawn here.
+// Stand-in for UnityEngine.UI: text, image and toggle components that hold what they show, and the
+// toggle group that keeps one of its toggles on. Nothing is drawn here.
 using System;
 using UnityEngine.Events;
 
@@ -26,11 +26,19 @@ namespace UnityEngine.UI
 
         [SerializeField]
         private bool m_IsOn;
+        [SerializeField]
+        private ToggleGroup m_Group;
 
         public ToggleEvent onValueChanged = new ToggleEvent();
 
+        public ToggleGroup group
+        {
+            get { return m_Group; }
+            set { m_Group = value; }
+        }
+
         /// <summary>
-        /// A new value raises onValueChanged.
+        /// A new value raises onValueChanged; turning on first turns the group's other toggles off.
         /// </summary>
         public bool isOn
         {
@@ -42,7 +50,25 @@ namespace UnityEngine.UI
                     return;
                 }
                 m_IsOn = value;
+                if (value && m_Group)
+                {
+                    m_Group.NotifyToggleOn(this);
+                }
                 onValueChanged.Invoke(value);
+            }
+        }
+    }
+
+    public class ToggleGroup : Behaviour
+    {
+        internal void NotifyToggleOn(Toggle toggle)
+        {
+            foreach (Toggle other in FindObjectsOfType<Toggle>())
+            {
+                if (other.group == this && other != toggle)
+                {
+                    other.isOn = false;
+                }
             }
         }
     }
