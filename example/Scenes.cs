@@ -119,10 +119,9 @@ public static class Scenes
     }
 
     /// <summary>
-    /// A character body with a visor that takes its colour, a backpack seen in third person only,
-    /// and three hats.
+    /// A character body's renderer and its three hats, hidden.
     /// </summary>
-    static PlayerSkinner Skinner(GameObject body, bool firstPersonHats)
+    static Renderer[] Body(GameObject body)
     {
         body.AddComponent<Renderer>().sharedMaterial = new Material { name = "Body" };
         Renderer[] hats = new Renderer[EasySettingsProvider<ShopSettings>.Instance.Hats.Length];
@@ -130,8 +129,17 @@ public static class Scenes
         {
             hats[i] = Model("Hat " + (i + 1), body.transform, false);
         }
+        return hats;
+    }
+
+    /// <summary>
+    /// A character body with a visor that takes its colour, a backpack seen in third person only,
+    /// and three hats.
+    /// </summary>
+    static PlayerSkinner Skinner(GameObject body, bool firstPersonHats)
+    {
         return body.AddComponent<PlayerSkinner>()
-            .Set("_hats", hats)
+            .Set("_hats", Body(body))
             .Set("_extraRenderers", new[] { Model("Visor", body.transform) })
             .Set("_thirdPersonOnly", new[] { Model("Backpack", body.transform) })
             .Set("_firstPersonHats", firstPersonHats);
@@ -281,6 +289,7 @@ public static class Scenes
         impostor.AddComponent<NavMeshAgent>();
         impostor.AddComponent<BehaviorTree>();
         impostor.AddComponent<AudioSource>();
+        impostor.AddComponent<CharacterSkinner>().Set("_notRepeated", true).Set("_hats", Body(impostor));
         Transform victimPivot = Make("VictimPivot", impostor.transform).transform;
         victimPivot.localPosition = new Vector3(0, 0, 1);
         return impostor.AddComponent<ImpostorAI>()

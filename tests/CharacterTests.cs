@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Reflection;
 using BehaviorDesigner.Runtime.Tasks;
 using Opsive.UltimateCharacterController.Camera;
 using Opsive.UltimateCharacterController.Character;
@@ -110,6 +111,14 @@ public class CharacterTests
         Assert.Equal(PlayerColor(3), player.GetComponent<Renderer>().material.GetColor("_NewColor"));
         Assert.Equal(PlayerColor(3), Game.Find<Renderer>("Visor").sharedMaterial.GetColor("_NewColor"));
         Assert.True(hat.gameObject.activeSelf);
+        Assert.All(Object.FindObjectsOfType<ImpostorAI>(), impostor =>
+        {
+            Color colour = impostor.GetComponent<Renderer>().material.GetColor("_NewColor");
+            Assert.Contains(colour, Game.Main.PlayerColors);
+            Renderer[] hats = impostor.transform.Cast<Transform>().Where(t => t.name.StartsWith("Hat") && t.gameObject.activeSelf).Select(t => t.GetComponent<Renderer>()).ToArray();
+            Assert.True(hats.Length <= 1);
+            Assert.All(hats, h => Assert.Equal(colour, h.material.GetColor("_NewColor")));
+        });
 
         camera.SetPerspective(true);
         Assert.False(backpack.enabled || hat.enabled);
@@ -123,27 +132,22 @@ public class CharacterTests
     [Fact]
     public void CharacterSkinnersAskedNotToRepeatTakeEveryColourOnce()
     {
+        // The shared shuffle carries over between loads: start it anew, as a new run of the game.
+        typeof(CharacterSkinner).GetField("_uniqueColorsSetup", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+        typeof(CharacterSkinner).GetField("_uniqueColorIndex", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, 0);
         Game.Scene(() =>
         {
             for (int i = 0; i < 6; i++)
             {
                 GameObject character = new GameObject("Character " + i);
                 character.AddComponent<Renderer>().sharedMaterial = new Material();
-                Renderer hat = new GameObject("Hat").AddComponent<Renderer>();
-                hat.sharedMaterial = new Material();
-                hat.transform.SetParent(character.transform);
-                character.AddComponent<CharacterSkinner>().Set("_notRepeated", true).Set("_hats", new[] { hat });
+                character.AddComponent<CharacterSkinner>().Set("_notRepeated", true);
             }
         });
 
         CharacterSkinner[] characters = Object.FindObjectsOfType<CharacterSkinner>(true);
         Color[] colours = characters.Select(c => c.GetComponent<Renderer>().material.GetColor("_NewColor")).ToArray();
         Assert.Equal(6, colours.Distinct().Count());
-        Assert.All(characters, c =>
-        {
-            Renderer hat = c.transform.Cast<Transform>().First().GetComponent<Renderer>();
-            Assert.True(!hat.gameObject.activeSelf || hat.material.GetColor("_NewColor") == c.GetComponent<Renderer>().material.GetColor("_NewColor"));
-        });
     }
 
     [Fact]
