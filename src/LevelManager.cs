@@ -119,8 +119,8 @@ public class LevelManager : MonoBehaviour
         Time.timeScale = _gamePaused ? 0 : 1;
         OnPause?.Invoke(_gamePaused);
 
-        // Assumes EndGame was found in Start.
-        _endGame.ShowCursor(pause);
+        // The scene may lack EndGame, as in Start.
+        _endGame?.ShowCursor(pause);
     }
 
     private void OnWinGame()

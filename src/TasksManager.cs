@@ -208,7 +208,7 @@ public class TasksManager : MonoBehaviour
 
         _currentTask.Outline(false);
 
-        _endGame.ShowCursor(true);
+        _endGame?.ShowCursor(true);
     }
 
     /// <summary>

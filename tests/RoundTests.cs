@@ -184,6 +184,13 @@ public class RoundTests
         Object.FindObjectOfType<PauseMenu>().MainMenu();
         Host.Step();
         Assert.NotNull(Object.FindObjectOfType<MainMenu>());
+
+        // A play scene without EndGame pauses from the pause button too.
+        Object.FindObjectOfType<MainMenu>().Play();
+        Object.FindObjectOfType<EndGame>().gameObject.SetActive(false);
+        Host.Step();
+        Object.FindObjectOfType<PauseMenu>().Pause(true);
+        Assert.NotNull(GameObject.Find("PausePanel"));
     }
 
     [Fact]
