@@ -276,14 +276,13 @@ public class TaskList : MonoBehaviour
             var taskText = Instantiate(TaskTextPrefab, Container).GetComponent<TMP_Text>();
             _tasksTexts.Add(taskText.gameObject);
 
-            // Tasks with an empty name get a blank line and no completion listener, so they never
-            // count toward finishing.
+            // Tasks with an empty name get a blank line, but still count toward finishing.
             if (chosenTask.Name != "")
             {
                 taskText.text = chosenTask.Name;
-
-                chosenTask.OnComplete.AddListener(() => OnTaskCompleted(taskText, miniMapItem.gameObject));
             }
+
+            chosenTask.OnComplete.AddListener(() => OnTaskCompleted(taskText, miniMapItem.gameObject));
 
 
         }

@@ -56,6 +56,13 @@ public class RoundTests
             Assert.Equal(i == tasks.Length - 1, GameObject.Find("WinPanel") != null);
         }
         Assert.Empty(Object.FindObjectsOfType<bl_MiniMapItem>());
+
+        // A chosen task with an empty name shows a blank line and still counts.
+        Game.MainMenu().Play();
+        GameObject.Find("WiringTask").GetComponent<BaseTask>().Set("_name", "");
+        Host.Step();
+        Win();
+        Assert.NotNull(GameObject.Find("WinPanel"));
     }
 
     [Fact]
