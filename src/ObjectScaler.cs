@@ -19,7 +19,8 @@ public class ObjectScaler : MonoBehaviour
 
     private void Awake()
     {
-        _baseScale = transform.localScale;
+        if (_pivot)
+            _baseScale = _pivot.localScale;
     }
 
     public void Scale(float value)

@@ -134,13 +134,14 @@ public class ComponentTests
         Game.Scene(() =>
         {
             pivot = Point("Pivot");
+            pivot.localScale = Vector3.one * 2;
             scaler = Make<ObjectScaler>("Scaler").Set("_pivot", pivot).Set("_onScale", FloatEvent(scaled));
         });
 
         scaler.Scale(0.5f);
-        Assert.Equal(new Vector3(1, 1.5f, 1), pivot.localScale);
+        Assert.Equal(new Vector3(2, 2.5f, 2), pivot.localScale);
         scaler.Scale(3);
-        Assert.Equal(new Vector3(1, 2, 1), pivot.localScale);
+        Assert.Equal(new Vector3(2, 3, 2), pivot.localScale);
         scaler.Scale(0);
         Host.Step(0.25f);
         scaler.AddScale(1);
