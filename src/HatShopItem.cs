@@ -10,7 +10,7 @@ public class HatShopItem : ShopItem
     private TextMeshProUGUI _priceText = default;
 
     private bool _unlocked;
-    public bool Locked => _unlocked;
+    public bool Locked => !_unlocked;
 
     protected override void OnSetup(int id)
     {
