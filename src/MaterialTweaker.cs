@@ -11,7 +11,7 @@ public class MaterialTweaker : MonoBehaviour {
         _material = GetComponentInChildren<Renderer>(true).material;
     }
     public void SetColor(Color color) {
-        _material.color = color;
+        _material.SetColor(_colorPropertyName, color);
     }
     public void SetAlpha(float alpha) {
         Color c = _material.GetColor(_colorPropertyName);
