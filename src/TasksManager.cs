@@ -140,9 +140,10 @@ public class TasksManager : MonoBehaviour
 
     bool GetClickable(out ITaskClickable clickable)
     {
-        // Only the first five hits within 10 units are checked, and the order of RaycastNonAlloc
-        // results is not sorted by distance.
+        // Only the first five hits within 10 units are checked; RaycastNonAlloc does not sort its
+        // results, so they are sorted by distance and the nearest clickable wins.
         int hits = Physics.RaycastNonAlloc(_taskCamera.ScreenPointToRay(Input.mousePosition), _rayHits, 10, _taskControlsLayer, QueryTriggerInteraction.Ignore);
+        System.Array.Sort(_rayHits, 0, hits, Comparer<RaycastHit>.Create((a, b) => a.distance.CompareTo(b.distance)));
         
         for (int i = 0; i < hits; i++)
         {

@@ -77,6 +77,7 @@ namespace UnityEngine
     public struct RaycastHit
     {
         public Collider collider { get; internal set; }
+        public float distance { get; internal set; }
     }
 
     public enum QueryTriggerInteraction
@@ -105,7 +106,7 @@ namespace UnityEngine
                 float distance = collider.Hit(ray);
                 if (distance >= 0 && distance <= maxDistance)
                 {
-                    results[hits++] = new RaycastHit { collider = collider };
+                    results[hits++] = new RaycastHit { collider = collider, distance = distance };
                 }
             }
             return hits;
