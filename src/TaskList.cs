@@ -178,6 +178,9 @@ public class TaskList : MonoBehaviour
 
         _challengeTaskText.SetActive(false);
         _challengeTaskMapIcon.HideItem();
+        // The next lock makes a new line and icon, so these go.
+        Destroy(_challengeTaskText);
+        Destroy(_challengeTaskMapIcon.gameObject);
     }
 
     void Update()
