@@ -1,9 +1,8 @@
 using UnityEngine;
-#pragma warning disable CS0618
 public class MaterialTweaker : MonoBehaviour {
     [SerializeField]
     private string _colorPropertyName = "_Color";
-    private UnityEngine.Material _material;
+    private Material _material;
 
     private void Awake() {
         // Renderer.material gives this renderer its own material instance, so colour changes leave
