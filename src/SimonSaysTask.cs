@@ -77,7 +77,7 @@ public class SimonSaysTask : BaseTask
                 // Pitch rises with the button index, e.g. id 1 of 4 buttons lerps at 0.5, giving
                 // 1.0 in the 0.9–1.1 range; playback uses the same formula so each button keeps
                 // its tone.
-                _correctAudio.pitch = Mathf.Lerp(_buttonsPitch.MinRange, _buttonsPitch.MaxRange, (float)(id + 1) / (float)_playerButtons.Length);
+                _correctAudio.pitch = Mathf.Lerp(_buttonsPitch.MinRange, _buttonsPitch.MaxRange, (float)(id + 1) / _playerButtons.Length);
                 _correctAudio.Play();
             }
 
@@ -170,7 +170,7 @@ public class SimonSaysTask : BaseTask
 
                     if (_correctAudio)
                     {
-                        _correctAudio.pitch = Mathf.Lerp(_buttonsPitch.MinRange, _buttonsPitch.MaxRange, (float)(_order[_currentIndex] + 1) / (float)_playerButtons.Length);
+                        _correctAudio.pitch = Mathf.Lerp(_buttonsPitch.MinRange, _buttonsPitch.MaxRange, (float)(_order[_currentIndex] + 1) / _playerButtons.Length);
                         _correctAudio.Play();
                     }
                 }

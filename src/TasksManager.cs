@@ -236,7 +236,7 @@ public class TasksManager : MonoBehaviour
             _titleText.text = _currentTask.Name;
         }
 
-        _taskCamera.cullingMask = (int)(task.PlayerVisible ? EasySettingsProvider<TasksSettings>.Instance.VisiblePlayerCameraMask : EasySettingsProvider<TasksSettings>.Instance.InvisiblePlayerCameraMask);
+        _taskCamera.cullingMask = task.PlayerVisible ? EasySettingsProvider<TasksSettings>.Instance.VisiblePlayerCameraMask : EasySettingsProvider<TasksSettings>.Instance.InvisiblePlayerCameraMask;
 
         _taskCamera.gameObject.SetActive(true);
         _taskCamera.transform.SetPositionAndRotation(_currentTask.CameraPoint.position, _currentTask.CameraPoint.rotation);
