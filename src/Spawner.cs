@@ -16,7 +16,7 @@ public class Spawner : MonoBehaviour {
             + UnityEngine.Random.insideUnitSphere * _maxOffset;
 
         // Keeps the prefab's own rotation and parents the copy under this spawner.
-        Instantiate(spawned, transform.TransformPoint(point), spawned.transform.rotation, transform).gameObject.SetActive(true); ;
+        Instantiate(spawned, transform.TransformPoint(point), spawned.transform.rotation, transform).SetActive(true);
     }
     private void OnDrawGizmosSelected() {
         if (_spawnPoints == null) {
