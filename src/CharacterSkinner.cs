@@ -53,21 +53,21 @@ public class CharacterSkinner : MonoBehaviour
             _uniqueColorsSetup = true;
 
             int total = EasySettingsProvider<MainSettings>.Instance.PlayerColors.Length;
-            System.Collections.Generic.List<int> temp = new System.Collections.Generic.List<int>(total);
+            System.Collections.Generic.List<int> remaining = new System.Collections.Generic.List<int>(total);
             _uniqueColors = new int[total];
 
             for (int i = 0; i < total; i++)
             {
-                temp.Add(i);
+                remaining.Add(i);
             }
 
             // Removes a random remaining index each time, which gives a uniform permutation.
             int j = 0;
-            while (temp.Count > 0)
+            while (remaining.Count > 0)
             {
-                int random = Random.Range(0, temp.Count);
-                _uniqueColors[j] = temp[random];
-                temp.RemoveAt(random);
+                int random = Random.Range(0, remaining.Count);
+                _uniqueColors[j] = remaining[random];
+                remaining.RemoveAt(random);
                 j++;
             }
         }

@@ -211,9 +211,9 @@ public class ImpostorAI : MonoBehaviour
         }
 		else
 		{
-            AudioClip[] aux = _chasingTarget ? _chaseNoises : _idleNoises;
+            AudioClip[] noises = _chasingTarget ? _chaseNoises : _idleNoises;
             // The chosen clip array must not be empty, or indexing it throws.
-            _audio.clip = aux[Random.Range(0, aux.Length)];
+            _audio.clip = noises[Random.Range(0, noises.Length)];
             _audio.pitch = _noisesPitch.GetRandom();
             _audio.Play();
             _currentNoiseRate.SetTime(_chasingTarget ? _chaseNoisesRate.GetRandom() : _idleNoisesRate.GetRandom());

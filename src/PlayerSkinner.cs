@@ -75,11 +75,11 @@ public class PlayerSkinner : CharacterSkinner
         _renderer.material.SetColor("_NewColor", newColor);
         // The instanced material after recoloring is shared with the extra renderers, so they all
         // show the same color.
-        Material temp = _renderer.material;
+        Material material = _renderer.material;
 
         for (int i = 0; i < _extraRenderers.Length; i++)
         {
-            _extraRenderers[i].sharedMaterial = temp; 
+            _extraRenderers[i].sharedMaterial = material; 
         }
 
         if (_camera)
