@@ -99,7 +99,7 @@ public class ObjectMover : MonoBehaviour {
             Gizmos.color = Color.red;
             Gizmos.DrawWireCube(_end.position, Vector3.one * 0.1f);
         }
-        if (_start && _end && _start) {
+        if (_start && _end) {
             Gizmos.color = Color.white;
             Gizmos.DrawLine(_start.position, _end.position);
         }
